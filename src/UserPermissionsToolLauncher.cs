@@ -122,7 +122,7 @@ namespace BrariVan.Utility.Common
                 commandParameters += " " + MakeAdminParam;
             }
 
-            if (UserRightsRequest.RightToGrant != UserPrivilegeName.None)
+            if (UserRightsRequest.RightToGrant != UserPrivilegeName.SeUnknown)
             {
                 commandParameters += " " + RightToGrantParam + "=" + UserRightsRequest.RightToGrant.ToString();
             }
@@ -215,7 +215,7 @@ namespace BrariVan.Utility.Common
         private String _domainName = String.Empty;
         private String _userName = String.Empty;
         private String _domainUserName = String.Empty;
-        private UserPrivilegeName _rightToGrant = UserPrivilegeName.None;
+        private UserPrivilegeName _rightToGrant = UserPrivilegeName.SeUnknown;
         #endregion
 
         #region Properties

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Threading;
 
-using Resources = BrariVan.Utility.Common.Properties.LogResources;
 
 namespace BrariVan.Utility.Common.Logging
 {

@@ -35,7 +35,7 @@ namespace BrariVan.Utility.Common.Logging
         public override void SynchronousWrite(string message)
 		{
 			//if we're here, we're writing synchronously
-			Console.WriteLine(message);
+			System.Console.WriteLine(message);
 		}
 
         protected override void DisposeCore()

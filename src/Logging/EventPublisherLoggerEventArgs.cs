@@ -1,5 +1,4 @@
 using System;
-using BrariVan.Utility.Common.Configuration;
 
 namespace BrariVan.Utility.Common.Logging
 {

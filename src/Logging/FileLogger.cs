@@ -515,7 +515,7 @@ namespace BrariVan.Utility.Common.Logging
                 }
                 catch (Exception exception)
                 {
-                    Console.WriteLine("Could not dispose logger. Details: " + ErrorUtility.GetExceptionReport(exception, 8));
+                    System.Console.WriteLine("Could not dispose logger. Details: " + ErrorUtility.GetExceptionReport(exception, 8));
                 }
             }
             FileLoggersCollection.Clear();

@@ -6,7 +6,6 @@ using System.Security;
 
 
 using System.Configuration;
-using BrariVan.Utility.Encryption;
 using BrariVan.Framework.ErrorHandling;
 
 namespace BrariVan.Utility.Common.Logging
@@ -426,7 +425,7 @@ namespace BrariVan.Utility.Common.Logging
                 String timing = null;
                 if (watch != null)
                 {
-                    timing = watch.Elapsed.ToString();
+                    timing = watch.Elapsed();
                 }
                 String exceptionMessage = null;
                 String exceptionDetails = null;
@@ -477,7 +476,7 @@ namespace BrariVan.Utility.Common.Logging
             // The text is formatted before it is written, so literal braces in a message without
             // arguments still go through StringUtility.Format.
             message = StringUtility.Format(message, messageArgs);
-            Console.WriteLine(message);
+            System.Console.WriteLine(message);
         }
         /// <summary>
         /// Traces the write.
@@ -818,7 +817,7 @@ namespace BrariVan.Utility.Common.Logging
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("Could not dispose logger. Details: " + ErrorUtility.GetExceptionReport(e, LoggingConstants.ReducedReportStackTraceSize));
+                    System.Console.WriteLine("Could not dispose logger. Details: " + ErrorUtility.GetExceptionReport(e, LoggingConstants.ReducedReportStackTraceSize));
                 }
             }
             this.LoggersCollection.Clear();

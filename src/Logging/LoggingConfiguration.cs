@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 
-using Resources = BrariVan.Utility.Common.Properties.LogResources;
 
 
 namespace BrariVan.Utility.Common.Logging

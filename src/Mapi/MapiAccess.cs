@@ -834,7 +834,7 @@ namespace BrariVan.Utility.Common.Mapi
                             });
 
                 // A cancelled UAC prompt is reported apart from other tool failures.
-                if (uacResponse.ResultCode != UserPermissionsToolResultCode.NoError)
+                if (uacResponse.ResultCode != UserPermissionsToolResultCode.Success)
                 {
                     if (uacResponse.ResultCode == UserPermissionsToolResultCode.UACPromptCancelledError)
                     {
@@ -901,7 +901,7 @@ namespace BrariVan.Utility.Common.Mapi
 
                 UserPermissionsToolResult uacReponse = UserPermissionsToolLauncher.Execute(uacRequest);
 
-                if (uacReponse.ResultCode != UserPermissionsToolResultCode.NoError)
+                if (uacReponse.ResultCode != UserPermissionsToolResultCode.Success)
                 {
                     if (uacReponse.ResultCode == UserPermissionsToolResultCode.UACPromptCancelledError)
                     {
