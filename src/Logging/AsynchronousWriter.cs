@@ -18,6 +18,7 @@ namespace BrariVan.Utility.Common.Logging
 
         bool _isDisposed;
         bool _isDisposing;
+        bool _isFinished;
 
         public AsynchronousWriter(BaseAsynchronousLogger logger, Queue messageQueue)
         {
@@ -34,34 +35,29 @@ namespace BrariVan.Utility.Common.Logging
         }
 
         /// <summary>
-        /// Loops until disposal is requested. Each pass waits under the queue lock until the queue
-        /// is non-empty, then writes the queued messages while still holding the lock.
+        /// Loops until disposal is requested and the queue is empty. Each pass waits under the
+        /// queue lock until the queue is non-empty or disposal is requested, then writes the queued
+        /// messages while still holding the lock.
         /// </summary>
         public void Write()
         {
             while (true)
             {
-                // The flag is only read between passes and after a wake-up, so a thread blocked in
-                // Monitor.Wait on an empty queue does not notice disposal on its own.
-                if (_isDisposing)
-                {
-                    break;
-                }
                 try
                 {
                     lock (_messageQueue)
                     {
                         //wait queue not empty
-                        while (_messageQueue.Count == 0)
+                        while (_messageQueue.Count == 0 && !_isDisposing)
                         {
                             // The Wait sits in a while loop because a wake-up does not guarantee
                             // the queue is still non-empty. Wait releases the lock, so producers
-                            // can enqueue while this thread is blocked.
+                            // can enqueue while this thread is blocked. Dispose pulses it too.
                             Monitor.Wait(_messageQueue);
                         }
 
-                        //get message from front of queue
-                        if (_isDisposing)
+                        // Disposal ends the loop only once everything queued has been written.
+                        if (_messageQueue.Count == 0)
                         {
                             break;
                         }
@@ -79,13 +75,17 @@ namespace BrariVan.Utility.Common.Logging
                 catch (Exception e)
                 {
                     // A failed write is reported to the Windows event log and the loop keeps
-                    // running. That report uses _logger, which is cleared on dispose.
+                    // running.
                     _logger.LogManager.LogWindowsEvent(EventLogEntryType.Error, "Could not write log message. Reason: " + e.Message, "AsynchronousWriter");
                 }
             }
 
-            _logger = null;
-            _messageQueue = null;
+            lock (_messageQueue)
+            {
+                // Tells Dispose that everything queued has been written.
+                _isFinished = true;
+                Monitor.PulseAll(_messageQueue);
+            }
         }
 
         #endregion
@@ -124,8 +124,17 @@ namespace BrariVan.Utility.Common.Logging
             {
                 if (disposing)
                 {
-                    // Setting this flag is what makes the Write loop exit at its next check.
-                    _isDisposing = disposing;
+                    // Setting this flag and waking the writer makes the Write loop write out what
+                    // is queued and exit; Dispose returns once it has.
+                    lock (_messageQueue)
+                    {
+                        _isDisposing = disposing;
+                        Monitor.PulseAll(_messageQueue);
+                        while (!_isFinished)
+                        {
+                            Monitor.Wait(_messageQueue);
+                        }
+                    }
                     ReleaseResources();
                 }
             }
@@ -139,10 +148,8 @@ namespace BrariVan.Utility.Common.Logging
 
         private void ReleaseResources()
         {
-            // Set to null all the objects holding references 
+            // Set to null all the objects holding references; the Write loop has ended by now.
             _logger = null;
-            // Once this is null, a running Write loop that reaches lock(_messageQueue) will throw,
-            // and its catch block then dereferences _logger.
             _messageQueue = null;
         }
 

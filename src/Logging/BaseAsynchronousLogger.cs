@@ -69,8 +69,8 @@ namespace BrariVan.Utility.Common.Logging
 
 
         /// <summary>
-        /// Disposes the writer before the queue is cleared. A writer still blocked in Wait is not
-        /// pulsed here.
+        /// Disposes the writer, which writes out what is queued and ends, before the queue is
+        /// cleared.
         /// </summary>
         protected void BaseDisposeCore()
         {

@@ -91,13 +91,13 @@ namespace BrariVan.Utility.Common.Logging {
 					return true;
 				}
 
-                // The separator is trimmed and then split on each character, so a multi-character
-                // separator splits on every one of its characters.
+                // The separator is trimmed and the line is split on the whole of it; the spaces
+                // around each field are trimmed below.
                 recordSeparator = recordSeparator.Trim();
 
-				// Any separator character inside the message text shifts the later fields, and
-				// fewer than ten parts throws and fails the parse.
-				string[] aLogMessage = formattedLogMessage.Split(recordSeparator.ToCharArray());
+				// The separator inside the message text shifts the later fields, and fewer than
+				// ten parts throws and fails the parse.
+				string[] aLogMessage = formattedLogMessage.Split(new string[] { recordSeparator }, StringSplitOptions.None);
                 
 				logMessageObject.Timestamp = aLogMessage[0].Trim();
 				logMessageObject.Referrer = aLogMessage[1].Trim();
@@ -111,9 +111,8 @@ namespace BrariVan.Utility.Common.Logging {
                 string levelStrToParse = aLogMessage[3].Trim();
 
 				if(levelMarkerSeparator!=null && levelStrToParse.Contains(levelMarkerSeparator)) {
-					// Only one character after the start of the separator is skipped, so the
-					// marker is read correctly only for a one-character marker separator.
-					logMessageObject.LevelMarker = levelStrToParse.Substring(levelStrToParse.IndexOf(levelMarkerSeparator) + 1);
+					// The whole separator is skipped, so a marker separator of any length works.
+					logMessageObject.LevelMarker = levelStrToParse.Substring(levelStrToParse.IndexOf(levelMarkerSeparator) + levelMarkerSeparator.Length);
 					levelStrToParse = levelStrToParse.Substring(0, levelStrToParse.IndexOf(levelMarkerSeparator));
 				}
 				logMessageObject.Level = LoggingLevel.Parse(levelStrToParse);

@@ -568,10 +568,9 @@ namespace BrariVan.Utility.Common.Logging
         /// </summary>
         public static bool IsInfoLoggingEnabledForCategory(string categoryName)
         {
-            bool categoryEnabled = IsCategoryEnabledToLog(LoggingLevel.Info, categoryName);
             // Example: the filters hold only "INFO-Db". A call in category Db is written from any
             // assembly, because the category check passes.
-            return (ActiveLoggingConfiguration.IsInfoLoggingEnabled && (categoryEnabled || IsAssemblyEnabledToLog(LoggingLevel.Info)));
+            return (ActiveLoggingConfiguration.IsInfoLoggingEnabled && IsCategoryOrAssemblyEnabledToLog(LoggingLevel.Info, categoryName));
         }
         public static bool IsDebugLoggingEnabled
         {
@@ -594,8 +593,7 @@ namespace BrariVan.Utility.Common.Logging
         /// </summary>
         public static bool IsDebugLoggingEnabledForCategory(string categoryName)
         {
-            bool categoryEnabled = IsCategoryEnabledToLog(LoggingLevel.Debug, categoryName);
-            return (ActiveLoggingConfiguration.IsDebugLoggingEnabled && (categoryEnabled || IsAssemblyEnabledToLog(LoggingLevel.Debug)));
+            return (ActiveLoggingConfiguration.IsDebugLoggingEnabled && IsCategoryOrAssemblyEnabledToLog(LoggingLevel.Debug, categoryName));
         }
         public static bool IsTimingLoggingEnabled
         {
@@ -618,8 +616,7 @@ namespace BrariVan.Utility.Common.Logging
         /// </summary>
         public static bool IsTimingLoggingEnabledForCategory(string categoryName)
         {
-            bool categoryEnabled = IsCategoryEnabledToLog(LoggingLevel.Timing, categoryName);
-            return (ActiveLoggingConfiguration.IsTimingLoggingEnabled && (categoryEnabled || IsAssemblyEnabledToLog(LoggingLevel.Timing)));
+            return (ActiveLoggingConfiguration.IsTimingLoggingEnabled && IsCategoryOrAssemblyEnabledToLog(LoggingLevel.Timing, categoryName));
         }
         public static bool IsWarnLoggingEnabled
         {
@@ -642,8 +639,20 @@ namespace BrariVan.Utility.Common.Logging
         /// </summary>
         public static bool IsWarnLoggingEnabledForCategory(string categoryName)
         {
-            bool categoryEnabled = IsCategoryEnabledToLog(LoggingLevel.Warn, categoryName);
-            return (ActiveLoggingConfiguration.IsWarnLoggingEnabled && (categoryEnabled || IsAssemblyEnabledToLog(LoggingLevel.Warn)));
+            return (ActiveLoggingConfiguration.IsWarnLoggingEnabled && IsCategoryOrAssemblyEnabledToLog(LoggingLevel.Warn, categoryName));
+        }
+        /// <summary>
+        /// An allowed category or an allowed assembly is enough, but a filter that is off allows
+        /// nothing while the other one is on. With both filters off, everything is allowed.
+        /// </summary>
+        private static bool IsCategoryOrAssemblyEnabledToLog(LoggingLevel loggingLevel, string categoryName)
+        {
+            if (!IsCategoryFilteringEnabled && !IsAssemblyFilteringEnabled)
+            {
+                return true;
+            }
+            return (IsCategoryFilteringEnabled && IsCategoryEnabledToLog(loggingLevel, categoryName))
+                || (IsAssemblyFilteringEnabled && IsAssemblyEnabledToLog(loggingLevel));
         }
         /// <summary>
         /// Write-only. The change applies to the active configuration only;

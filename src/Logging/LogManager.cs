@@ -236,12 +236,10 @@ namespace BrariVan.Utility.Common.Logging
                 ActiveLoggingConfiguration.EnableEmailOnFatalLevel = configParamValueBool;
                 if (configParamValueBool)
                 {
-                    // The fatal settings are written into the error e-mail fields, so when both
-                    // flags are on they take the place of the error addresses and subject.
-                    ActiveLoggingConfiguration.EmailOnErrorFromAddress = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalFromConfigParam];
-                    ActiveLoggingConfiguration.EmailOnErrorToAddress = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalToConfigParam];
-                    ActiveLoggingConfiguration.EmailOnErrorSubject = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalSubjectConfigParam];
-                    ActiveLoggingConfiguration.EmailOnErrorServerHost = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalServerIPConfigParam];
+                    ActiveLoggingConfiguration.EmailOnFatalFromAddress = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalFromConfigParam];
+                    ActiveLoggingConfiguration.EmailOnFatalToAddress = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalToConfigParam];
+                    ActiveLoggingConfiguration.EmailOnFatalSubject = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalSubjectConfigParam];
+                    ActiveLoggingConfiguration.EmailOnFatalServerHost = System.Configuration.ConfigurationManager.AppSettings[LoggingConstants.EmailOnFatalServerIPConfigParam];
                 }
             }
 
@@ -287,9 +285,8 @@ namespace BrariVan.Utility.Common.Logging
         /// </summary>
         public void ResetLoggingConfiguration()
         {
-            // This assigns the snapshot object itself, not a copy, so changes made to the active
-            // configuration after a reset also change the snapshot.
-            this.ActiveLoggingConfiguration = this.OriginalLoggingConfiguration;
+            // A copy is activated, so later changes leave the snapshot as it was.
+            this.ActiveLoggingConfiguration = this.OriginalLoggingConfiguration.Clone() as LoggingConfiguration;
         }
 
         /// <summary>

@@ -796,15 +796,17 @@ namespace BrariVan.Utility.Common.Logging
         }
 
         /// <summary>
-        /// MemberwiseClone shares the collection instances, so adding items to the clone's
-        /// collections also adds them to this instance's collections. Each loop here therefore adds
-        /// the items again to the same shared list, doubling it.
+        /// MemberwiseClone shares the collection instances, so the clone gets new collections
+        /// before the items are copied into them.
         /// </summary>
         private LoggingConfiguration DeepClone()
         {
 
             // Perform a shallow copy using the base class method
             LoggingConfiguration loggingConfiguration = this.MemberwiseClone() as LoggingConfiguration;
+            loggingConfiguration.LoggingAssembliesFilterCollection = new Collection<string>();
+            loggingConfiguration.LoggingCategoriesFilterCollection = new Collection<string>();
+            loggingConfiguration.LoggingFilesPerLevelsFilerCollection = new Collection<string>();
 
             // Deep copy relevant objects like collections
             foreach (string assemblyName in LoggingAssembliesFilterCollection)

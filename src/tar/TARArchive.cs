@@ -54,9 +54,9 @@ namespace BrariVan.Utility.Common.tar
 
             DirectoryInfo oDirInfo = new DirectoryInfo(sDirname);
 
-            // Stripping the parent path plus a backslash makes the archived names start with the
-            // folder's own name, e.g. C:\data\site\a.txt becomes site/a.txt.
-            String sBaseName = String.Format("{0}\\", oDirInfo.Parent.FullName);
+            // Stripping the parent path plus the platform's separator makes the archived names
+            // start with the folder's own name, e.g. C:\data\site\a.txt becomes site/a.txt.
+            String sBaseName = String.Format("{0}{1}", oDirInfo.Parent.FullName, Path.DirectorySeparatorChar);
 
             recurseDirectory(oDirInfo, sBaseName, oOutputStream);
 
