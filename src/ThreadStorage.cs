@@ -43,13 +43,6 @@ namespace BrariVan.Utility.Common
             //this thread.
             object obj = Thread.GetData(dataSlot);
 
-            // A null result also frees the named slot for every thread. After that, a later
-            // GetNamedDataSlot call with the same key gets a fresh slot, and values other threads
-            // stored under the old one can no longer be reached by name.
-            if (obj == null)
-                //Remove the thread no longer exists
-                FreeData(key);
-
             return obj;
         }
 

@@ -129,7 +129,7 @@ namespace BrariVan.Utility.Common.Tests
         }
 
         [Fact]
-        public void ThreadStorageIsPerThreadAndFreedOnNull()
+        public void ThreadStorageKeepsEachThreadsValueUntilFreed()
         {
             ThreadStorage.SetData("key", "main");
             object other = "unset";
@@ -138,9 +138,7 @@ namespace BrariVan.Utility.Common.Tests
             thread.Join();
 
             Assert.Null(other);
-            Assert.Null(ThreadStorage.GetData("key"));
-            ThreadStorage.SetData("key", "again");
-            Assert.Equal("again", ThreadStorage.GetData("key"));
+            Assert.Equal("main", ThreadStorage.GetData("key"));
             ThreadStorage.FreeData("key");
             Assert.Null(ThreadStorage.GetData("key"));
         }
