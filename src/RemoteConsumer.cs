@@ -44,7 +44,7 @@ namespace BrariVan.Utility.Common
             properties["port"] = portNumber.ToString();
             
             System.Collections.IDictionary formatterProperties = new System.Collections.Hashtable();
-            formatterProperties["typeFilterLevel"] = "Full";
+            formatterProperties["typeFilterLevel"] = "Low";
             
             IChannel channelToRegister = null;
             BinaryServerFormatterSinkProvider binaryServerFormatterSinkProvider = new BinaryServerFormatterSinkProvider(formatterProperties, null);
@@ -61,6 +61,8 @@ namespace BrariVan.Utility.Common
                     break; 
 
                 case RemoteConsumerChannelType.IPC:
+                    // The IPC server side listens only when it is given a port name.
+                    properties["portName"] = portNumber.ToString();
                     channelToRegister = new IpcChannel(properties, null, binaryServerFormatterSinkProvider);
                     break;
             }

@@ -61,10 +61,8 @@ namespace BrariVan.Utility.Common.Logging
                         {
                             break;
                         }
-                        // Count shrinks with every Dequeue while messagesCount grows. With 4
-                        // messages queued, only 2 are written in this pass and the other 2 are
-                        // left for the next pass.
-                        for (int messagesCount = 0; messagesCount < _messageQueue.Count; messagesCount++)
+                        // Every message queued is written in this pass.
+                        while (_messageQueue.Count > 0)
                         {
                             // The write runs while the queue lock is held, so producers block
                             // until it returns.

@@ -22,13 +22,12 @@ namespace BrariVan.Utility.Common.Logging
                 return _isAsynchronousLoggingEnabled;
 
             }
-            // Each true assignment creates a new queue and starts a new writer. Setting true twice
-            // leaves the first writer waiting on a queue nothing refers to any more. Setting false
-            // creates nothing and leaves any existing queue in place.
+            // The first true assignment creates the queue and starts the writer; later ones keep
+            // them. Setting false creates nothing and leaves any existing queue in place.
             set
             {
                 _isAsynchronousLoggingEnabled = value;
-                if (value)
+                if (value && _asynchWriter == null)
                 {
                     _messageQueue = new Queue();
                     _asynchWriter = new AsynchronousWriter(this, _messageQueue);

@@ -1,3 +1,4 @@
+using System.Threading;
 using BrariVan.Utility.Common.Logging;
 
 namespace BrariVan.Utility.Common.Logging {
@@ -5,6 +6,8 @@ namespace BrariVan.Utility.Common.Logging {
 	/// Collects log lines by subscribing to the published-message event of the shared Log.
 	/// </summary>
 	public class EventLoggingListener : LoggingListener {
+
+		private static int _listeningCount;
 
 		#region Public Methods
 
@@ -21,16 +24,15 @@ namespace BrariVan.Utility.Common.Logging {
 		}
 
 		/// <summary>
-		/// The timeouts are set after StartListening, so the begin wait here still uses the default
-		/// of 10000 ms.
+		/// The timeouts are set before StartListening, so the begin wait uses them too.
 		/// </summary>
 		public static EventLoggingListener Create(StringList inclusionFilter, int maxWaitForLogMessageTimeout) {
 
 			EventLoggingListener listener = new EventLoggingListener(inclusionFilter);
-			listener.StartListening();
 
 			listener.WaitForBeginMessageTimeout = maxWaitForLogMessageTimeout;
 			listener.WaitForEndMessageTimeout = maxWaitForLogMessageTimeout;
+			listener.StartListening();
 
 			return listener;
 		}
@@ -54,6 +56,7 @@ namespace BrariVan.Utility.Common.Logging {
 
 			// Subscribe before enabling publishing so the begin message sent next is not missed.
 			Log.LogMessagePublished += HandleLogMessagePublished;
+			Interlocked.Increment(ref _listeningCount);
 			Log.EnableEventPublishing(true);
 		}
 
@@ -63,10 +66,10 @@ namespace BrariVan.Utility.Common.Logging {
 
 		protected override void StopListeningCore() {
 
-			// Publishing is switched off globally, which also affects any other listener still
-			// attached.
+			// Publishing is switched off globally, so only when no other listener is still attached.
 			Log.LogMessagePublished -= HandleLogMessagePublished;
-			Log.EnableEventPublishing(false);
+			if (Interlocked.Decrement(ref _listeningCount) == 0)
+				Log.EnableEventPublishing(false);
 		}
 		#endregion
 	}

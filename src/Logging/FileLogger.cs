@@ -403,6 +403,7 @@ namespace BrariVan.Utility.Common.Logging
                 else
                 {
                     fileInfo.Delete();
+                    IsNewFileCreated = true;
                 }
 			}
 			return OpenFileStream();

@@ -1049,9 +1049,10 @@ namespace BrariVan.Utility.Common.Logging
         /// </summary>
         public static void PublishLogEvent(string message)
         {
-            if (LogMessagePublished != null)
+            EventHandler<EventPublisherLoggerEventArgs> handlers = LogMessagePublished;
+            if (handlers != null)
             {
-                LogMessagePublished(null, new EventPublisherLoggerEventArgs(message));
+                handlers(null, new EventPublisherLoggerEventArgs(message));
             }
         }
         public static bool IsRemotePublishingEnabled

@@ -550,9 +550,11 @@ namespace BrariVan.Utility.Common.Logging
                 {
                     EventLog.CreateEventSource(eventSourceNameTemp, LoggingConstants.DefaultWindowsEventLogCategory);
                 }
-                EventLog log = new EventLog();
-                log.Source = eventSourceNameTemp;
-                log.WriteEntry(message, logEntryType);
+                using (EventLog log = new EventLog())
+                {
+                    log.Source = eventSourceNameTemp;
+                    log.WriteEntry(message, logEntryType);
+                }
 
             }
             catch (Exception e)

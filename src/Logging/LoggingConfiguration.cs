@@ -50,7 +50,7 @@ namespace BrariVan.Utility.Common.Logging
         string _logFilesFolderPath = LoggingConstants.DefaultLogFilePath;
         string _logFileRootName = LoggingConstants.DefaultLogFileRootName;
         /// <summary>
-        /// Cached by LogFileFullPath. MemberwiseClone copies the cached value into clones as well.
+        /// Cached by LogFileFullPath and cleared when the folder, name or extension changes.
         /// </summary>
         string _logFileFullPath;
         string _logFileExtension = ".log";
@@ -398,6 +398,7 @@ namespace BrariVan.Utility.Common.Logging
             set
             {
                 _logFilesFolderPath = value;
+                _logFileFullPath = null;
             }
         }
 
@@ -431,6 +432,7 @@ namespace BrariVan.Utility.Common.Logging
             set
             {
                 ProcessLogFileName(value);
+                _logFileFullPath = null;
             }
         }
 
@@ -467,7 +469,7 @@ namespace BrariVan.Utility.Common.Logging
         }
 
         /// <summary>
-        /// Built once and cached. Later changes to the folder, name or extension do not update it.
+        /// Built once and cached until the folder, name or extension changes.
         /// </summary>
         public string LogFileFullPath
         {
@@ -489,6 +491,7 @@ namespace BrariVan.Utility.Common.Logging
             set
             {
                 _logFileExtension = value;
+                _logFileFullPath = null;
             }
 
             get

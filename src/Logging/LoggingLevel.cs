@@ -131,9 +131,9 @@ namespace BrariVan.Utility.Common.Logging
         {
             if (ValueUtility.IsNotEmptyOrNullString(levelString))
             {
-                // Parse accepts any case and surrounding spaces, so " warn " gives Warn, but the
-                // tags it compares against must stay upper case.
-                levelString = levelString.Trim().ToUpper();
+                // Parse accepts any case in any culture and surrounding spaces, so " warn " gives
+                // Warn, but the tags it compares against must stay upper case.
+                levelString = levelString.Trim().ToUpperInvariant();
                 switch (levelString)
                 {
                     case InfoLevelTag:

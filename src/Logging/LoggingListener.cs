@@ -120,10 +120,12 @@ namespace BrariVan.Utility.Common.Logging {
 				if (!this.WasBeginMessageReceived)
 					Monitor.Wait(this._beginMessageLock, this.WaitForBeginMessageTimeout);
 
-				// A timeout still leaves the core subscription in place, since IsListening stays
-				// false and StopListening will not undo it.
-				if (!this.WasBeginMessageReceived)
+				// A timeout undoes the core subscription here, since IsListening stays false and
+				// StopListening will not undo it.
+				if (!this.WasBeginMessageReceived) {
+					this.StopListeningCore();
 					throw new TimeoutException("LoggingListener did not receive begin message within the timeout specified.");
+				}
 			}
 
 			this.IsListening = true;
@@ -213,23 +215,24 @@ namespace BrariVan.Utility.Common.Logging {
 				if (logMessage.Level == null)
 					throw new NotSupportedException("Null message level not supported.");
 
-				// This unlocked check reads the dictionary while another thread may be adding to
-				// it.
-				if (!this._messagesByLevel.ContainsKey(logMessage.Level)) {
+				// The check runs under the lock too, so no other thread adds or clears meanwhile.
+				lock (this._messagesCollectionLock) {
+					if (!this._messagesByLevel.ContainsKey(logMessage.Level)) {
 
-					lock (this._messagesCollectionLock) {
+						lock (this._messagesCollectionLock) {
 						
-						//-- Double-checked locking pattern to make this thread-safe.
+							//-- Double-checked locking pattern to make this thread-safe.
 						
-						if(!this._messagesByLevel.ContainsKey(logMessage.Level))
-							this._messagesByLevel.Add(logMessage.Level, new List<LogMessage>());
+							if(!this._messagesByLevel.ContainsKey(logMessage.Level))
+								this._messagesByLevel.Add(logMessage.Level, new List<LogMessage>());
 
-						this._messagesByLevel[logMessage.Level].Add(logMessage);
-					}
+							this._messagesByLevel[logMessage.Level].Add(logMessage);
+						}
 
-				} else {
-					lock(this._messagesCollectionLock) {
-						this._messagesByLevel[logMessage.Level].Add(logMessage);
+					} else {
+						lock(this._messagesCollectionLock) {
+							this._messagesByLevel[logMessage.Level].Add(logMessage);
+						}
 					}
 				}
 			}

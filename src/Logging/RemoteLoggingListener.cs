@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using BrariVan.Utility.Common.Logging;
 
 namespace BrariVan.Utility.Common.Logging
@@ -17,6 +18,7 @@ namespace BrariVan.Utility.Common.Logging
         RemoteConsumerChannelType _remotingChannelType = RemoteConsumerChannelType.IPC;
         int                       _remotingPort        = 9011;
         LoggingRemoteConsumer     _remoteLoggingConsumer;
+        static int                _listeningCount;
 
         #endregion
         #region Properties 
@@ -96,11 +98,11 @@ namespace BrariVan.Utility.Common.Logging
             }
 
             RemoteLoggingListener listener    = new RemoteLoggingListener(inclusionFilter, loggingRemotingPort, remotingChannelType);
-            
-            listener.StartListening();
 
             listener.WaitForBeginMessageTimeout = maxWaitForLogMessageTimeout;
             listener.WaitForEndMessageTimeout   = maxWaitForLogMessageTimeout;
+
+            listener.StartListening();
 
             return listener;
         }
@@ -129,6 +131,7 @@ namespace BrariVan.Utility.Common.Logging
             
             //   -- Register our local Log instance with the remote consumer instance
             Log.RegisterRemoteConsumer(RemoteLoggingConsumer);
+            Interlocked.Increment(ref _listeningCount);
             Log.EnableRemotePublishing(true);
         }
 
@@ -140,7 +143,11 @@ namespace BrariVan.Utility.Common.Logging
             }
             finally
             {
-                Log.EnableRemotePublishing(false); 
+                // Publishing is switched off globally, so only when no other listener is still on.
+                if (Interlocked.Decrement(ref _listeningCount) == 0)
+                {
+                    Log.EnableRemotePublishing(false);
+                }
             }
         }
         

@@ -7,18 +7,22 @@ namespace BrariVan.Utility.Common.Logging
     internal class RemotePublisherLogger : BaseAsynchronousLogger
     {
         private RemotePublisher _remotePublisher;
+        private object _remotePublisherLock = new object();
         private bool _isRemotePublishingEnabled;
 
         public RemotePublisher RemotePublisher
         {
             get
             {
-                // Created lazily on first use, without a lock.
-                if (_remotePublisher == null)
+                // Created lazily on first use, under a lock so that only one is ever created.
+                lock (_remotePublisherLock)
                 {
-                    _remotePublisher = new RemotePublisher();
+                    if (_remotePublisher == null)
+                    {
+                        _remotePublisher = new RemotePublisher();
+                    }
+                    return _remotePublisher;
                 }
-                return _remotePublisher;
             }
         }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Runtime.Remoting.Channels;
 using BrariVan.Utility.Common.Logging;
 using Xunit;
@@ -319,12 +321,21 @@ namespace BrariVan.Utility.Common.Tests
             EventLoggingListener silent = EventLoggingListener.Create(null, 200);
             Log.EnableEventPublishing(false);
             Assert.Throws<TimeoutException>(() => silent.StopListening());
+
+            EventHandler<EventPublisherLoggerEventArgs> failing = (sender, args) => { throw new InvalidOperationException(); };
+            Log.LogMessagePublished += failing;
+            DateTime start = DateTime.Now;
+            Assert.Throws<TimeoutException>(() => EventLoggingListener.Create(null, 300));
+            Log.LogMessagePublished -= failing;
+            Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(5));
+            Assert.False(Log.IsEventPublishingEnabled);
         }
 
         private class ChannelConsumer : RemoteConsumer
         {
             public override void ReceiveMessage(string message)
             {
+                throw new InvalidOperationException();
             }
         }
 
@@ -336,7 +347,7 @@ namespace BrariVan.Utility.Common.Tests
             foreach (RemoteConsumerChannelType channelType in new[] { RemoteConsumerChannelType.IPC, RemoteConsumerChannelType.TCP, RemoteConsumerChannelType.HTTP })
             {
                 RemoteLoggingListener listener = RemoteLoggingListener.Create(null, port++, channelType, 5000);
-                Assert.NotNull(ChannelServices.GetChannel(RemoteLoggingListener.LoggingChannelName));
+                Assert.NotEmpty(((IChannelReceiver)ChannelServices.GetChannel(RemoteLoggingListener.LoggingChannelName)).GetUrlsForUri("Log"));
                 Log.Warn("remote {0}", channelType);
                 listener.StopListening();
                 Log.Warn("after {0}", channelType);
@@ -346,6 +357,14 @@ namespace BrariVan.Utility.Common.Tests
             }
 
             ChannelConsumer consumer = new ChannelConsumer();
+            Log.RegisterRemoteConsumer(consumer);
+            DateTime start = DateTime.Now;
+            Assert.Throws<TimeoutException>(() => RemoteLoggingListener.Create(null, port, RemoteConsumerChannelType.IPC, 300));
+            Log.UnregisterRemoteConsumer(consumer);
+            Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(5));
+            Assert.False(Log.IsRemotePublishingEnabled);
+            ChannelServices.UnregisterChannel(ChannelServices.GetChannel(RemoteLoggingListener.LoggingChannelName));
+
             consumer.RegisterChannel(RemoteConsumerChannelType.TCP, "TestChannel", port);
             int channelCount = ChannelServices.RegisteredChannels.Length;
             consumer.RegisterChannel(RemoteConsumerChannelType.HTTP, "TestChannel", port + 1);
@@ -382,6 +401,17 @@ namespace BrariVan.Utility.Common.Tests
             LogMessage failed;
             Assert.False(Log.TryParse("too || short", out failed));
             Assert.Null(failed);
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                Assert.Equal(LoggingLevel.Info, LoggingLevel.Parse(" info "));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
