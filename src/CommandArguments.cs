@@ -26,7 +26,7 @@ namespace BrariVan.Utility.Common
         /// Parses the specified command line argument array using the provided option marker
         /// and returns a StringDictionary containing the name/value pairs.
         /// 
-        /// Argument names are stored in the dictionary without the option marker.
+        /// Option names are stored in the dictionary with the option marker.
         /// 
         /// Values can be specified as indvidual command line arguments in the form:
         /// 
@@ -97,6 +97,13 @@ namespace BrariVan.Utility.Common
                         value = arguments[i];
                         numNonOptionArgs++;
                     }
+                }
+                else if (currentArg.IndexOf(OptionsSeparator[0]) > 0)
+                {
+                    // arg syntax: -option=value
+                    string[] argParts = currentArg.Split(OptionsSeparator, 2);
+                    currentArg = argParts[0];
+                    value = argParts[1];
                 }
 
                 // This throws on a duplicate key if CommandArgumentsDictionary.Add does.

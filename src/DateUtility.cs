@@ -154,12 +154,12 @@ namespace BrariVan.Utility.Common
                 DateTime parsedDateTime;
 
                 // If the culture parse fails, dots are replaced by the culture's time separator
-                // and the text is parsed again with the current thread culture. Under the
+                // and the text is parsed again with the same culture. Under the
                 // invariant culture "14.30" becomes "14:30". Text that still does not parse throws
                 // FormatException.
                 if (!DateTime.TryParse(shortTimeString, culture, DateTimeStyles.None, out parsedDateTime))
                 {
-                    parsedDateTime = DateTime.Parse(shortTimeString.Replace(".", culture.DateTimeFormat.TimeSeparator));
+                    parsedDateTime = DateTime.Parse(shortTimeString.Replace(".", culture.DateTimeFormat.TimeSeparator), culture);
                 }
 
                 return parsedDateTime;

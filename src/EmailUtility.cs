@@ -37,35 +37,40 @@ namespace BrariVan.Utility.Common
             emailMessage.Subject = subject;
             emailMessage.Body = message;
 
+            Attachment attachment = null;
             if (ValueUtility.IsNotEmptyOrNullString(attachmentPath))
             {
-                // The attachment keeps the file open, and neither it nor the message is disposed
-                // here.
-                Attachment attachment = new Attachment(attachmentPath);
+                // The attachment keeps the file open until it is disposed below.
+                attachment = new Attachment(attachmentPath);
                 emailMessage.Attachments.Add(attachment);
             }
             
-            EmailUtility.Send(emailMessage, emailServer);
+            using (emailMessage)
+            using (attachment)
+            {
+                EmailUtility.Send(emailMessage, emailServer);
+            }
         }
         
         private static void Send(MailMessage emailMessage, string emailServer)
         {
-            SmtpClient client = new SmtpClient(emailServer);           
-            // The SMTP server is contacted with the process's own Windows credentials.
-            client.UseDefaultCredentials = true;           
-            client.Send(emailMessage);
+            using (SmtpClient client = new SmtpClient(emailServer))
+            {
+                // The SMTP server is contacted with the process's own Windows credentials.
+                client.UseDefaultCredentials = true;
+                client.Send(emailMessage);
+            }
         }
 
         public static bool IsValidEmailAddress(string emailAddress)
         {
-            // Top-level domains are limited to 2 to 4 letters, so longer ones such as ".museum"
-            // are rejected.
-            Regex emailRegex = new Regex(@"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,4}$");
+            // Top-level domains have at least 2 letters, such as ".uk" or ".museum".
+            Regex emailRegex = new Regex(@"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,}$");
             // This throws on a null address. A list of addresses separated by commas or semicolons
-            // is accepted, and empty entries are skipped, so an all-blank input returns true.
-            var emails = emailAddress.Trim().Split(new char[] { ',', ';' });
+            // is accepted, and empty entries are skipped, but an all-blank input returns false.
+            var emails = emailAddress.Trim().Split(new char[] { ',', ';' }).Where(e => !string.IsNullOrWhiteSpace(e));
 
-            return emails.Where(e => !string.IsNullOrWhiteSpace(e)).All(e => emailRegex.IsMatch(e.Trim()));
+            return emails.Any() && emails.All(e => emailRegex.IsMatch(e.Trim()));
         }
     }
 }

@@ -194,8 +194,10 @@ namespace BrariVan.Utility.Common
         /// <param name="path">The file or directory to test.</param>
         public static bool DoesDirectoryContainPath(DirectoryInfo directory, FileSystemInfo path)
         {
-            // A case-insensitive prefix test on full paths. Folder C:\Data contains C:\Data\a.txt.
-            bool contains = path.FullName.ToUpper().StartsWith(directory.FullName.ToUpper());
+            // A case-insensitive prefix test on full paths, each ending in a separator. Folder
+            // C:\Data contains C:\Data\a.txt but not C:\DataX\a.txt.
+            string directoryPath = directory.FullName.TrimEnd(Path.DirectorySeparatorChar).ToUpper() + Path.DirectorySeparatorChar;
+            bool contains = (path.FullName.ToUpper() + Path.DirectorySeparatorChar).StartsWith(directoryPath);
 
             return contains;
         }
@@ -209,7 +211,7 @@ namespace BrariVan.Utility.Common
         {
             // Plain text replacement of the folder path plus one separator. Folder C:\Data and
             // file C:\Data\Sub\a.txt give Sub\a.txt.
-            string relativePath = fileSystemInfo.ToString().Replace(relativeToDirectory.FullName + Path.DirectorySeparatorChar, string.Empty);
+            string relativePath = fileSystemInfo.FullName.Replace(relativeToDirectory.FullName + Path.DirectorySeparatorChar, string.Empty);
 
             return relativePath;
         }

@@ -35,8 +35,8 @@ namespace BrariVan.Utility.Common {
 		private const String LANGTYPE_DE = "de-DE"; //Index = 4
 		private const String LANGTYPE_ES = "es-ES"; //Index = 5
 		/// <summary>
-		/// Any culture not in the supported list maps here, so each row must have at least seven
-		/// columns for it to be read.
+		/// Any culture not in the supported list maps here; a row with fewer than seven columns
+		/// has no translation for it.
 		/// </summary>
 		private const int CUSTOM_LANGUAGE_INDEX = 6;
 		private const int CR = 13; // Carriage Return
@@ -60,7 +60,7 @@ namespace BrariVan.Utility.Common {
 		///////////////////////////////////////////////////////////////////////////
 		//////  Constructor /////////////////////////////////////////
 		///////////////////////////////////////////////////////////////////////////
-		public LegacyTranslatTXTAdapter(string fileName) : this(File.Open(fileName, FileMode.Open, FileAccess.Read)){}
+		public LegacyTranslatTXTAdapter(string fileName) : this(new MemoryStream(File.ReadAllBytes(fileName))){}
 		/// <summary>
 		/// The map is loaded before the language list is built, so a load failure leaves no
 		/// half-built instance.
@@ -81,7 +81,7 @@ namespace BrariVan.Utility.Common {
 		///////////////////////////////////////////////////////////////////////////
 		public void LoadStream(Stream strTranslat) {
 			// The reader is never disposed, so the caller owns the stream; the string-path
-			// constructor's file stays open.
+			// constructor reads the whole file first and closes it.
 			StreamReader srTranslat = new StreamReader(strTranslat, Encoding.GetEncoding(CODEPAGE_WINDOWS));
 			char[]cArr = {TAB_CHAR};
 			_translatMap = new Dictionary<String, List<String>>();
@@ -143,10 +143,10 @@ namespace BrariVan.Utility.Common {
 			if (nLangIndex < 1 || nLangIndex > 6)
 				nLangIndex = 1;
 			
-			if (this._translatMap.ContainsKey(key)){
+			// A row shorter than nLangIndex + 1 columns has no translation for that language, for
+			// example a custom-language lookup (index 6) on a six-column row.
+			if (this._translatMap.ContainsKey(key) && this._translatMap[key].Count > nLangIndex){
 				hasTranslation = true;
-				// A row shorter than nLangIndex + 1 columns throws here, for example a
-				// custom-language lookup (index 6) on a six-column row.
 				translation = this._translatMap[key][nLangIndex];
 			}
 			return hasTranslation;

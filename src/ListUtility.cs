@@ -14,9 +14,9 @@ namespace BrariVan.Utility.Common
         /// <returns></returns>
         public static IList SubtractLists(IList list1, IList list2)
         {
-            // Every item in list2 is cast to string, so any item that is not a string throws.
-            // Remove takes out one occurrence per item, and list1 itself is changed.
-            foreach (string value in list2)
+            // Items of any type are compared with Equals. Remove takes out one occurrence per
+            // item, and list1 itself is changed.
+            foreach (object value in list2)
             {
                 if (list1.Contains(value))
                     list1.Remove(value);

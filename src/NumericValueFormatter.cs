@@ -43,7 +43,10 @@ namespace BrariVan.Utility.Common
             if(formatString == NetworkSpeedFormatString)
                 return NetworkSpeedWithUnits(arg);
 
-            return arg.ToString();
+            if (arg is IFormattable)
+                return ((IFormattable)arg).ToString(formatString, System.Globalization.CultureInfo.CurrentCulture);
+
+            return arg == null ? String.Empty : arg.ToString();
         }
 
         public long Parse(string formatString, object arg)
@@ -157,6 +160,8 @@ namespace BrariVan.Utility.Common
         public static long SpeedFromString(string speed)
         {
             Int64 speedVal = (Int64)0L;
+            // The number may have decimals, as the matching WithUnits method writes it.
+            Double speedDecimal;
 
             speed = speed.ToUpper();
 
@@ -164,9 +169,9 @@ namespace BrariVan.Utility.Common
             {
                 speed = speed.Replace(NumberWithUnitsFormat.GigaHertz.Units.ToUpper(), "");
 
-                if(System.Int64.TryParse(speed, out speedVal))
+                if(System.Double.TryParse(speed, out speedDecimal))
                 {
-                    speedVal = speedVal * NumberWithUnitsFormat.GigaHertz.MinSize;
+                    speedVal = (Int64)Math.Round(speedDecimal * NumberWithUnitsFormat.GigaHertz.MinSize);
                 }
             }
             else
@@ -181,6 +186,8 @@ namespace BrariVan.Utility.Common
         public static long SizeFromString(string size)
         {
             Int64 sizeVal = (Int64)0L;
+            // The number may have decimals, as the matching WithUnits method writes it.
+            Double sizeDecimal;
 
             size = size.ToUpper();
 
@@ -188,36 +195,36 @@ namespace BrariVan.Utility.Common
             {
                 size = size.Replace(NumberWithUnitsFormat.TeraByte.Units.ToUpper(), "");
 
-                if(System.Int64.TryParse(size, out sizeVal))
+                if(System.Double.TryParse(size, out sizeDecimal))
                 {
-                    sizeVal = sizeVal * NumberWithUnitsFormat.TeraByte.MinSize;
+                    sizeVal = (Int64)Math.Round(sizeDecimal * NumberWithUnitsFormat.TeraByte.MinSize);
                 }
             }
             else if (size.IndexOf(NumberWithUnitsFormat.GigaByte.Units.ToUpper()) > 0)
             {
                 size = size.Replace(NumberWithUnitsFormat.GigaByte.Units.ToUpper(), "");
 
-                if(System.Int64.TryParse(size, out sizeVal))
+                if(System.Double.TryParse(size, out sizeDecimal))
                 {
-                    sizeVal = sizeVal * NumberWithUnitsFormat.GigaByte.MinSize;
+                    sizeVal = (Int64)Math.Round(sizeDecimal * NumberWithUnitsFormat.GigaByte.MinSize);
                 }
             }
             else if (size.IndexOf(NumberWithUnitsFormat.MegaByte.Units.ToUpper()) > 0)
             {
                 size = size.Replace(NumberWithUnitsFormat.MegaByte.Units.ToUpper(), "");
 
-                if(System.Int64.TryParse(size, out sizeVal))
+                if(System.Double.TryParse(size, out sizeDecimal))
                 {
-                    sizeVal = sizeVal * NumberWithUnitsFormat.MegaByte.MinSize;
+                    sizeVal = (Int64)Math.Round(sizeDecimal * NumberWithUnitsFormat.MegaByte.MinSize);
                 }
             }
             else if (size.IndexOf(NumberWithUnitsFormat.KiloByte.Units.ToUpper()) > 0)
             {
                 size = size.Replace(NumberWithUnitsFormat.KiloByte.Units.ToUpper(), "");
 
-                if(System.Int64.TryParse(size, out sizeVal))
+                if(System.Double.TryParse(size, out sizeDecimal))
                 {
-                    sizeVal = sizeVal * NumberWithUnitsFormat.KiloByte.MinSize;
+                    sizeVal = (Int64)Math.Round(sizeDecimal * NumberWithUnitsFormat.KiloByte.MinSize);
                 }
             }
             else
@@ -264,6 +271,8 @@ namespace BrariVan.Utility.Common
         public static long NetworkSpeedFromString(string speed)
         {
             Int64 speedVal = (Int64)0L;
+            // The number may have decimals, as the matching WithUnits method writes it.
+            Double speedDecimal;
 
             speed = speed.ToUpper();
 
@@ -271,9 +280,9 @@ namespace BrariVan.Utility.Common
             {
                 speed = speed.Replace(NumberWithUnitsFormat.MegaBitsPerSecond.Units.ToUpper(), "");
 
-                if (System.Int64.TryParse(speed, out speedVal))
+                if(System.Double.TryParse(speed, out speedDecimal))
                 {
-                    speedVal = speedVal * NumberWithUnitsFormat.MegaBitsPerSecond.MinSize;
+                    speedVal = (Int64)Math.Round(speedDecimal * NumberWithUnitsFormat.MegaBitsPerSecond.MinSize);
                 }
             }
             else

@@ -15,7 +15,7 @@ namespace BrariVan.Utility.Common
 
             var lines = File.ReadAllText(file.FullName);
 
-            var keyValuePairs = lines.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            var keyValuePairs = lines.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
 
             foreach (var pair in keyValuePairs)
             {
@@ -31,7 +31,8 @@ namespace BrariVan.Utility.Common
                         value = s[1];
                     }
 
-                    dictionary.Add(key, value);
+                    // A key given again replaces the earlier value.
+                    dictionary[key] = value;
                 }
             }
 

@@ -292,6 +292,7 @@ namespace BrariVan.Utility.Common
         {
             XmlDocument sourceXmlDocument = null;
             XPathNavigator sourceXPathNavigator = null;
+            bool isMoved = false;
             try
             {
                 sourceXmlDocument = Load(sourceFile);
@@ -302,10 +303,12 @@ namespace BrariVan.Utility.Common
                 // its child.
                 destinationXPathNavigator.InsertAfter(sourceXPathNavigator);
                 destinationXmlDocument.Save(destinationFile.FullName);
+                isMoved = true;
             }
             finally
             {
-                if (sourceXmlDocument != null && sourceXPathNavigator != null) // be defensive
+                // The source node is deleted only once the destination file holds it.
+                if (isMoved && sourceXmlDocument != null && sourceXPathNavigator != null) // be defensive
                 {
                     sourceXPathNavigator.DeleteSelf();
                     sourceXmlDocument.Save(sourceFile.FullName);

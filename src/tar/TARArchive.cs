@@ -85,7 +85,7 @@ namespace BrariVan.Utility.Common.tar
             }
 
             // Fill out the rest of the last block
-            Int32 iNumToWrite = BLOCK_SIZE - (int)oFile.FileSize % BLOCK_SIZE;
+            Int32 iNumToWrite = BLOCK_SIZE - (int)(oFile.FileSize % BLOCK_SIZE);
             // A file whose size is an exact multiple of 512, including an empty file, needs no
             // padding. For 1000 bytes, 1000 % 512 = 488, so 24 zero bytes are written.
             if (iNumToWrite != BLOCK_SIZE)

@@ -16,9 +16,7 @@ namespace BrariVan.Utility.Common.tar
             _header._headerIndicator = '5';
             _header._fileSize = TARUtility.OctalValue(0, 12);
             _fileName += "/";
-            // Names longer than the 100-character name field cannot fit, and Array.Copy would
-            // throw on them.
-            Array.Copy(_fileName.ToCharArray(), _header._fileName, _fileName.Length);
+            setHeaderFileName();
         }
     }
 }

@@ -30,6 +30,22 @@ namespace BrariVan.Utility.Common.tar
             Array.Copy(TARUtility.FileTime(oFileInfo), _header._modificationTime, 12);
         }
 
+        /// <summary>
+        /// Writes the entry name into the header. A name longer than the 100-character name field
+        /// is split at a slash, and the part before it goes into the 155-character prefix field.
+        /// </summary>
+        protected void setHeaderFileName()
+        {
+            String sName = _fileName;
+            if (sName.Length > _header._fileName.Length)
+            {
+                int iSlash = sName.LastIndexOf('/', Math.Min(_header._filenamePrefix.Length, sName.Length - 2));
+                Array.Copy(sName.ToCharArray(), _header._filenamePrefix, iSlash);
+                sName = sName.Substring(iSlash + 1);
+            }
+            Array.Copy(sName.ToCharArray(), _header._fileName, sName.Length);
+        }
+
         public Byte[] getHeaderBytes()
         {
             return _header.getBytes();

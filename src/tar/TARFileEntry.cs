@@ -24,7 +24,7 @@ namespace BrariVan.Utility.Common.tar
             // bytes written after the header.
             _header._headerIndicator = '0';
             _header._fileSize = TARUtility.OctalValue(oFile.Length, 12);
-            Array.Copy(_fileName.ToCharArray(), _header._fileName, _fileName.Length);
+            setHeaderFileName();
         }
     }
 }

@@ -32,13 +32,13 @@ namespace BrariVan.Utility.Common.tar
         public Byte[] _linkedFileName = new byte[100];
 
         //ustar portion of header
-        public Char[] _ustar = new char[] { 'u', 's', 't', 'a', 'r', ' ' }; // GNU TAR appends a space to 'ustar'
+        public Char[] _ustar = new char[] { 'u', 's', 't', 'a', 'r', '\0' };
 
         /// <summary>
-        /// Together with "ustar " this gives the GNU-style magic value: "ustar", a space, another
-        /// space, then a NUL.
+        /// Together with "ustar\0" this gives the POSIX magic value and version "00", under which
+        /// readers join the name prefix field to the name.
         /// </summary>
-        public Byte[] _ustarVersion = new byte[] { 0x20, 0x00 };
+        public Byte[] _ustarVersion = new byte[] { 0x30, 0x30 };
         public Char[] _userName = new char[32];
         public Char[] _groupName = new char[32];
         public Char[] _devMajorNumber = new char[8];

@@ -101,6 +101,9 @@ namespace BrariVan.Utility.Common.Tests
             string[] lines = output.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(new[] { "Command: Greet", "Warning: Careful", "Information: Hello Ann", "Command: Greet succeeded." }, lines.Where(line => !line.StartsWith("Log file")));
 
+            Assert.Equal(0, Run(out output, "Greet", "-name=Bo"));
+            Assert.Equal("Bo", BaseTestCommand.LastRun);
+
             Assert.Equal(1, Run(out output, "Greet", "loud=yes"));
             Assert.Null(BaseTestCommand.LastRun);
             Assert.StartsWith("Error: Required argument 'name' is missing." + Environment.NewLine + "Command: ", output);

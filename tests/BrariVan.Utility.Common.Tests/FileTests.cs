@@ -79,6 +79,8 @@ namespace BrariVan.Utility.Common.Tests
             Assert.False(XmlUtility.TryGetComment(document, "/config", "other", out comment));
             XmlUtility.DeleteComment(file, "note");
 
+            Assert.ThrowsAny<Exception>(() => XmlUtility.MoveNode(file, "/config/app", other, "/other/none"));
+            Assert.True(XmlUtility.IsDefined(file, "/config/app"));
             XmlUtility.MoveNode(file, "/config/app", other, "/other/first");
 
             Assert.Equal("<config><list size=\"2\"><first /><entry id=\"1\" /><entry>two</entry><last /></list></config>", XmlUtility.Load(file).OuterXml);
@@ -105,6 +107,7 @@ namespace BrariVan.Utility.Common.Tests
             Assert.True(FileSystemUtility.IsEmpty(new DirectoryInfo(PathOf("dst/skip"))));
             Assert.True(FileSystemUtility.DoesDirectoryContainPath(source, new FileInfo(PathOf("SRC/sub/c.txt"))));
             Assert.False(FileSystemUtility.DoesDirectoryContainPath(destination, new FileInfo(PathOf("src/a.txt"))));
+            Assert.False(FileSystemUtility.DoesDirectoryContainPath(source, new FileInfo(PathOf("src2/a.txt"))));
             Assert.Equal(Path.Combine("sub", "c.txt"), FileSystemUtility.CreateRelativePath(source, new FileInfo(PathOf("src/sub/c.txt"))));
 
             FileSystemUtility.CleanDirectory(source);
@@ -137,7 +140,8 @@ namespace BrariVan.Utility.Common.Tests
             Assert.Equal("missing", adapter.getTranslation("missing", "de-DE"));
             string translation;
             Assert.False(adapter.TryGetTranslation("missing", 1, out translation));
-            Assert.Throws<ArgumentOutOfRangeException>(() => adapter.getTranslation("short", "de-DE"));
+            Assert.Equal("short", adapter.getTranslation("short", "de-DE"));
+            Assert.Equal("hello", adapter.getTranslation("hello", "xx-XX"));
 
             adapter.setTranslation("hello", "it-IT", "Ciao");
             adapter.setTranslation("hello", 2, "");
@@ -149,6 +153,7 @@ namespace BrariVan.Utility.Common.Tests
 
             Assert.Contains("Ol\u00e1", File.ReadAllText(file, windows1252));
             LegacyTranslatTXTAdapter reloaded = new LegacyTranslatTXTAdapter(file);
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             Assert.Equal("Ciao", reloaded.getTranslation("hello", "xx-XX"));
             Assert.Equal("Bonjour", reloaded.getTranslation("hello", 2));
             Assert.Equal("Nuevo", reloaded.getTranslation("new", "en-US"));
@@ -188,16 +193,19 @@ namespace BrariVan.Utility.Common.Tests
         {
             WriteFile("site/a.txt", "alpha");
             WriteFile("site/sub/b.bin", new string('b', 1000));
+            string deep = "site/sub/" + new string('d', 60) + "/" + new string('e', 60);
+            WriteFile(deep + "/c.txt", "c");
             string archive = PathOf("site.tar");
 
             TARArchive.createArchive(PathOf("site"), archive);
 
             string listing = RunTar("-tf \"" + archive + "\"");
-            Assert.Equal(new[] { "site/", "site/a.txt", "site/sub/", "site/sub/b.bin" }, listing.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            Assert.Equal(new[] { "site/", "site/a.txt", "site/sub/", "site/sub/b.bin", "site/sub/" + new string('d', 60) + "/", deep + "/", deep + "/c.txt" }, listing.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
             Directory.CreateDirectory(PathOf("out"));
             RunTar("-xf \"" + archive + "\" -C \"" + PathOf("out") + "\"");
             Assert.Equal("alpha", File.ReadAllText(PathOf("out/site/a.txt")));
             Assert.Equal(1000, new FileInfo(PathOf("out/site/sub/b.bin")).Length);
+            Assert.Equal("c", File.ReadAllText(PathOf("out/" + deep + "/c.txt")));
 
             Assert.Throws<DirectoryNotFoundException>(() => TARArchive.createArchive(PathOf("none"), archive));
             Assert.False(File.Exists(archive));
@@ -220,15 +228,18 @@ namespace BrariVan.Utility.Common.Tests
         public void EmailUtilityChecksAddressesAndArguments()
         {
             Assert.True(EmailUtility.IsValidEmailAddress("a.b@example.com; c@example.org,"));
-            Assert.False(EmailUtility.IsValidEmailAddress("a@example.museum"));
+            Assert.True(EmailUtility.IsValidEmailAddress("a@example.museum"));
             Assert.False(EmailUtility.IsValidEmailAddress("a@b.com, nope"));
-            Assert.True(EmailUtility.IsValidEmailAddress(" "));
+            Assert.False(EmailUtility.IsValidEmailAddress(" "));
 
             Assert.Equal("Null value specified for string 'Email 'To''", Assert.Throws<ArgumentNullException>(() => EmailUtility.SendEmail("a@b.com", "", "s", "m", "localhost", null)).ParamName);
             Assert.Throws<ArgumentNullException>(() => EmailUtility.SendEmail("a@b.com", "c@d.com", null, "m", "localhost", null));
             Assert.Throws<ArgumentNullException>(() => EmailUtility.SendEmail("a@b.com", "c@d.com", "s", "m", " ", null));
             Assert.Throws<FormatException>(() => EmailUtility.SendEmail("not an address", "c@d.com", "s", "m", "localhost", null));
             Assert.Throws<FileNotFoundException>(() => EmailUtility.SendEmail("a@b.com", "c@d.com", "s", "m", "localhost", PathOf("none.txt")));
+            FileInfo attachment = WriteFile("attachment.txt", "a");
+            Assert.ThrowsAny<Exception>(() => EmailUtility.SendEmail("a@b.com", "c@d.com", "s", "m", "localhost", attachment.FullName));
+            File.Open(attachment.FullName, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
     }
 }

@@ -83,6 +83,8 @@ namespace BrariVan.Utility.Common.Tests
             Assert.Equal("abc", NumericValueFormatter.NetworkSpeedWithUnits("abc"));
 
             Assert.Equal(3L * 1048576, formatter.Parse(NumericValueFormatter.SizeFormatString, "3 MB"));
+            Assert.Equal(1572864L, formatter.Parse(NumericValueFormatter.SizeFormatString, NumericValueFormatter.SizeWithUnits(1572864)));
+            Assert.Equal(2400L, formatter.Parse(NumericValueFormatter.SpeedFormatString, NumericValueFormatter.SpeedWithUnits(2400)));
             Assert.Equal(2L * 1099511627776, formatter.Parse(NumericValueFormatter.SizeFormatString, "2 tb"));
             Assert.Equal(3000L, formatter.Parse(NumericValueFormatter.SpeedFormatString, "3 GHz"));
             Assert.Equal(5000L, formatter.Parse(NumericValueFormatter.NetworkSpeedFormatString, "5 Mbps"));
@@ -105,7 +107,7 @@ namespace BrariVan.Utility.Common.Tests
             Assert.True(ListUtility.EnsureValueIsInList(list, "c"));
             Assert.False(ListUtility.EnsureValueIsInList(list, "c"));
             Assert.False(ListUtility.EnsureValueIsInList(null, "c"));
-            Assert.Throws<InvalidCastException>(() => ListUtility.SubtractLists(list, new ArrayList { 1 }));
+            Assert.Equal(new object[] { "b", "a", "c" }, ListUtility.SubtractLists(list, new ArrayList { 1 }));
         }
 
         [Fact]
