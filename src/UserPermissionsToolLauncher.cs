@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.ComponentModel;
 
 namespace BrariVan.Utility.Common
 {
@@ -17,6 +18,7 @@ namespace BrariVan.Utility.Common
         private const string CouldNotReadErrorFile = "Could not read TI User Permissions Tool error file: {0}";
         private const string UnknownExitCodeReturned = "{0} returned an unknown exit code: {1}";
         private const string UnknownExitCodeReturnedKeyName = "UserPermissionsTool.Error4.Text.";
+        private const int ErrorCancelled = 1223;
         #endregion
 
         #region Properties
@@ -73,8 +75,10 @@ namespace BrariVan.Utility.Common
                     // Looking at the native Elevation of Rights code we see that the exit code when the process is cancelled via UAC 
                     // will be 0x800704C7 (ERROR_CANCELLED)  No other process will ever return this exit code, hence, we can check for it
                     // here in order to determine if the user has clicked the 'No' button on the UAC dialog box. If so, we short circuit
-                    // the process, since further robust error handling is not needed. 
-                    result.ResultCode = UserPermissionsToolResultCode.UACPromptCancelledError;
+                    // the process, since further robust error handling is not needed. Any other
+                    // failure to start is reported as such.
+                    Win32Exception win32Exception = exc as Win32Exception;
+                    result.ResultCode = (win32Exception != null && win32Exception.NativeErrorCode == ErrorCancelled) ? UserPermissionsToolResultCode.UACPromptCancelledError : UserPermissionsToolResultCode.StartProcessError;
                     result.ErrorMessage = exc.Message;
                     return result;
                 }
@@ -87,6 +91,10 @@ namespace BrariVan.Utility.Common
                 {
                     try
                     {
+                        if (!Enum.IsDefined(typeof(UserPermissionsToolResultCode), userPermissionsToolProcess.ExitCode))
+                        {
+                            throw new InvalidCastException();
+                        }
                         result.ResultCode = (UserPermissionsToolResultCode)userPermissionsToolProcess.ExitCode;
 
                         if (result.ResultCode != UserPermissionsToolResultCode.Success)

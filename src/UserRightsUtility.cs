@@ -40,11 +40,11 @@ namespace BrariVan.Utility.Common
         /// means success.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, PreserveSig = true)]
-        private static extern long LsaAddAccountRights(
+        private static extern uint LsaAddAccountRights(
             IntPtr PolicyHandle,
             IntPtr AccountSid,
             LSA_UNICODE_STRING[] UserRights,
-            Int64 CountOfRights);
+            UInt32 CountOfRights);
 
         [DllImport("advapi32")]
         public static extern void FreeSid(IntPtr pSid);
@@ -63,18 +63,21 @@ namespace BrariVan.Utility.Common
         private static extern bool IsValidSid(IntPtr pSid);
 
         [DllImport("advapi32.dll", PreserveSig = true)]
-        private static extern long LsaClose(
+        private static extern uint LsaClose(
             IntPtr ObjectHandle);
 
         [DllImport("kernel32.dll")]
         private static extern int GetLastError();
 
         [DllImport("advapi32.dll", SetLastError = false)]
-        private static extern long LsaNtStatusToWinError(
-            long status);
+        private static extern uint LsaNtStatusToWinError(
+            uint status);
 
         [DllImport("kernel32")]
         private static extern IntPtr GetCurrentProcess();
+
+        [DllImport("kernel32")]
+        private static extern bool CloseHandle(IntPtr hObject);
 
         [DllImport("advapi32")]
         private static extern bool OpenProcessToken(IntPtr ProcessHandle, Int32 DesiredAccess, ref IntPtr TokenHandle);
@@ -216,12 +219,14 @@ namespace BrariVan.Utility.Common
                     userRights[0].Length = (UInt16)(privilegeName.ToString().Length * 2);
                     userRights[0].MaximumLength = (UInt16)((privilegeName.ToString().Length + 1) * 2);
 
-                    long userRightsStatus = LsaAddAccountRights(
+                    uint userRightsStatus = LsaAddAccountRights(
                         policyHandle,
                         sid,
                         userRights,
                         1
                         );
+
+                    Marshal.FreeHGlobal(userRights[0].Buffer);
 
                     // This overwrites the code from LsaOpenPolicy, so the return value reflects
                     // this last step.
@@ -234,9 +239,10 @@ namespace BrariVan.Utility.Common
                     // Reached only when the policy opened, so the handle is valid.
                     LsaClose(policyHandle);
                 }
-
-                FreeSid(sid);
             }
+
+            // The SID buffer came from AllocHGlobal, so it is freed the same way on either branch.
+            Marshal.FreeHGlobal(sid);
 
             // 0 means every step that ran succeeded, and errorMessage is then empty.
             return win32ErrorCode == 0;
@@ -252,9 +258,11 @@ namespace BrariVan.Utility.Common
             try
             {
                 // WinNT provider path to the local Administrators group on this machine.
-                DirectoryEntry localMachineGroup = new DirectoryEntry("WinNT://" + Environment.MachineName + "/Administrators,group");
-                localMachineGroup.Invoke("Add", new object[] { @"WinNT://" + domainName + "/" + userName + ",user" });
-                localMachineGroup.CommitChanges();
+                using (DirectoryEntry localMachineGroup = new DirectoryEntry("WinNT://" + Environment.MachineName + "/Administrators,group"))
+                {
+                    localMachineGroup.Invoke("Add", new object[] { @"WinNT://" + domainName + "/" + userName + ",user" });
+                    localMachineGroup.CommitChanges();
+                }
             }
             catch (Exception ex)
             {
@@ -297,14 +305,15 @@ namespace BrariVan.Utility.Common
             // call the method again to GetTokenInformation
             GetTokenInformation(hWndAccessToken, TOKEN_GROUPS, mem, dwInfoBufferSize, ref dwInfoBufferSize);
 
-            // TOKEN_GROUPS starts with the group count, followed by the SID_AND_ATTRIBUTES array.
+            // TOKEN_GROUPS starts with the group count, followed by the SID_AND_ATTRIBUTES array,
+            // which is aligned to a pointer.
             var groupCount = Marshal.ReadInt32(mem);
-            UInt32 pSID = (UInt32)((Int32)mem + Marshal.SizeOf(typeof(int)));
+            IntPtr pSID = new IntPtr(mem.ToInt64() + IntPtr.Size);
 
             // loop for all group SIDs
             for (int i = 0; i < groupCount; i++)
             {
-                _SID_AND_ATTRIBUTES item = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure((IntPtr)pSID, typeof(_SID_AND_ATTRIBUTES));
+                _SID_AND_ATTRIBUTES item = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(pSID, typeof(_SID_AND_ATTRIBUTES));
 
                 // determine whether SID is the administrator SID
                 if (IsWellKnownSid(item.Sid, WinBuiltinAdministratorsSid))
@@ -312,12 +321,13 @@ namespace BrariVan.Utility.Common
                     isAdmin = true;
                 }
 
-                pSID = pSID + (UInt32)Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
+                pSID = new IntPtr(pSID.ToInt64() + Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES)));
 
             }
 
             // free up memory
             Marshal.FreeHGlobal(mem);
+            CloseHandle(hWndAccessToken);
 
             return isAdmin;
         }

@@ -17,14 +17,14 @@ namespace BrariVan.Utility.Common.Mapi
 
         /// <summary>
         /// Payload of each WM_COPYDATA reply. dwData holds the numeric result, and lpData/cbData
-        /// hold the text.
+        /// hold the text. dwData and lpData are pointer-sized, as in the native structure.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
         public struct COPYDATASTRUCT
         {
-            public int dwData;
+            public IntPtr dwData;
             public int cbData;
-            public int lpData;
+            public IntPtr lpData;
         }
 
         #region Constants for wndProc calls back from the MAPI test app
@@ -295,7 +295,7 @@ namespace BrariVan.Utility.Common.Mapi
                     cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
                     // cbData bytes are copied out before the message returns.
                     rawdata = new byte[cds.cbData];
-                    tempBuffer = new IntPtr(cds.lpData);
+                    tempBuffer = cds.lpData;
                     Marshal.Copy(tempBuffer, rawdata, 0, cds.cbData);
                     // Decoded with the system ANSI code page. Trailing NULs are dropped, so a
                     // terminator counted in cbData does not reach the string.
@@ -305,7 +305,7 @@ namespace BrariVan.Utility.Common.Mapi
                     {
                         case WmAdminResult:
                             // Only dwData 1 means yes; any other value gives false.
-                            UserIsAdmin = cds.dwData == 1;
+                            UserIsAdmin = (int)cds.dwData == 1;
                             break;
                         case WmDefaultMapiProfile:
                             DefaultProfile = buffer;
@@ -321,11 +321,11 @@ namespace BrariVan.Utility.Common.Mapi
                             ServerLogonErrorMessage = buffer;
                             break;
                         case WmAddMapiProfile:
-                            ProfileWasAdded = cds.dwData == 1;
+                            ProfileWasAdded = (int)cds.dwData == 1;
                             AddProfileErrorMessage = buffer;
                             break;
                         case WmDeleteMapiProfile:
-                            ProfileWasDeleted = cds.dwData == 1;
+                            ProfileWasDeleted = (int)cds.dwData == 1;
                             DeleteProfileResultMessage = buffer;
                             break;
                         case WmSendTestEmail:
@@ -339,13 +339,13 @@ namespace BrariVan.Utility.Common.Mapi
                         case WmGetProfileMailbox:
                             // Only a reply flagged 1 overwrites the mailbox. Otherwise the value
                             // given to the constructor stays.
-                            if (cds.dwData == 1)
+                            if ((int)cds.dwData == 1)
                                 MailboxName = buffer;
                             break;
                         case WmGetProfileExchangeServer:
                             // Same rule as the mailbox: only dwData 1 replaces the constructor
                             // value.
-                            if (cds.dwData == 1)
+                            if ((int)cds.dwData == 1)
                                 ExchangeServerName = buffer;
                             break;
                         case WmStubAppFinished:
@@ -891,12 +891,13 @@ namespace BrariVan.Utility.Common.Mapi
                 uacRequest.AddUserToAdminGroup = true;
             }
 
-            // only need to do this if we are checking the profile
-            if (!createProfile)
+            // only need to do this if we are checking the profile or granting admin rights
+            if (!createProfile || grantAdministratorRights)
             {
                 // Verify path: the tool grants the service logon right, plus group membership if
-                // flagged, before profiles are listed.
-                uacRequest.RightToGrant = UserPrivilegeName.SeServiceLogonRight;
+                // flagged, before profiles are listed. Create path: group membership only.
+                if (!createProfile)
+                    uacRequest.RightToGrant = UserPrivilegeName.SeServiceLogonRight;
                 uacRequest.DomainUserName = StringUtility.CombineDomainUserName(domainName, userName);
 
                 UserPermissionsToolResult uacReponse = UserPermissionsToolLauncher.Execute(uacRequest);
