@@ -215,25 +215,13 @@ namespace BrariVan.Utility.Common.Logging {
 				if (logMessage.Level == null)
 					throw new NotSupportedException("Null message level not supported.");
 
-				// The check runs under the lock too, so no other thread adds or clears meanwhile.
+				// The check and the add run under one lock, so no other thread adds or clears
+				// meanwhile.
 				lock (this._messagesCollectionLock) {
-					if (!this._messagesByLevel.ContainsKey(logMessage.Level)) {
+					if(!this._messagesByLevel.ContainsKey(logMessage.Level))
+						this._messagesByLevel.Add(logMessage.Level, new List<LogMessage>());
 
-						lock (this._messagesCollectionLock) {
-						
-							//-- Double-checked locking pattern to make this thread-safe.
-						
-							if(!this._messagesByLevel.ContainsKey(logMessage.Level))
-								this._messagesByLevel.Add(logMessage.Level, new List<LogMessage>());
-
-							this._messagesByLevel[logMessage.Level].Add(logMessage);
-						}
-
-					} else {
-						lock(this._messagesCollectionLock) {
-							this._messagesByLevel[logMessage.Level].Add(logMessage);
-						}
-					}
+					this._messagesByLevel[logMessage.Level].Add(logMessage);
 				}
 			}
 		}
