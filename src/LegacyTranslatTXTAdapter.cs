@@ -140,7 +140,7 @@ namespace BrariVan.Utility.Common {
 			translation = null;
 
 			// Out-of-range indexes, including 0 (the key column), fall back to English at index 1.
-			if (nLangIndex < 1 || nLangIndex > 6)
+			if (nLangIndex < 1 || nLangIndex > CUSTOM_LANGUAGE_INDEX)
 				nLangIndex = 1;
 			
 			// A row shorter than nLangIndex + 1 columns has no translation for that language, for
@@ -193,7 +193,7 @@ namespace BrariVan.Utility.Common {
 		public void setTranslation(String key, int nLangIndex, String sNewTranslation ) {
 			// Index 0 would overwrite the key column, so it is redirected to English like the
 			// other invalid values.
-			if (nLangIndex < 1 || nLangIndex > 6)
+			if (nLangIndex < 1 || nLangIndex > CUSTOM_LANGUAGE_INDEX)
 				nLangIndex = 1;
 			// - English translation is saved in nLangIndex = 1, therefore the array size
 				//on the translation is nLangIndex + 1 =2, for index = 1, array size =2

@@ -28,7 +28,7 @@ namespace BrariVan.Utility.Common.Logging
 		/// Default roll size is 10,000,000 bytes. The constructor replaces it from the
 		/// configuration.
 		/// </summary>
-		long _logFileRollSize = 10 * 1000000;
+		long _logFileRollSize = LoggingConstants.DefaultLogFileRollSize;
 		int _numberOfRolloverFiles;
 		string _firstRolloverFileName;
 		string[] _rolloverFilesNames;
@@ -516,7 +516,7 @@ namespace BrariVan.Utility.Common.Logging
                 }
                 catch (Exception exception)
                 {
-                    System.Console.WriteLine("Could not dispose logger. Details: " + ErrorUtility.GetExceptionReport(exception, 8));
+                    System.Console.WriteLine("Could not dispose logger. Details: " + ErrorUtility.GetExceptionReport(exception, LoggingConstants.ReducedReportStackTraceSize));
                 }
             }
             FileLoggersCollection.Clear();

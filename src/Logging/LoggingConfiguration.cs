@@ -58,9 +58,9 @@ namespace BrariVan.Utility.Common.Logging
         /// Default roll size is 10,000,000 bytes, which is above the 1,000,000-byte minimum the
         /// setter enforces.
         /// </summary>
-        long _logFileRolloverBytes = 10 * 1000000;
+        long _logFileRolloverBytes = LoggingConstants.DefaultLogFileRollSize;
 
-        int _numberOfRolloverFiles = 5;
+        int _numberOfRolloverFiles = LoggingConstants.MaximumNumberOfRolloverFiles;
 
         //filters panels
         Collection<string> _loggingAssembliesFilterCollection = new Collection<string>();
@@ -511,9 +511,9 @@ namespace BrariVan.Utility.Common.Logging
             set
             {
                 //minimum rollover file size is 1 million bytes
-                if (value < 1000000)  
+                if (value < LoggingConstants.MinimumLogFileRollSize)
                 {
-                    value = 1000000;
+                    value = LoggingConstants.MinimumLogFileRollSize;
                 }
                 _logFileRolloverBytes = value;
             }

@@ -89,13 +89,13 @@ namespace BrariVan.Utility.Common.Logging {
 			set { this._wasEndMessageReceived = value; }
 		}
 
-		private int _waitForEndMessageTimeout = 10000;
+		private int _waitForEndMessageTimeout = LoggingConstants.DefaultMaxWaitForLogMessageMilliseconds;
 		public int WaitForEndMessageTimeout {
 			get { return this._waitForEndMessageTimeout; }
 			set { this._waitForEndMessageTimeout = value; }
 		}
 
-		private int _waitForBeginMessageTimeout = 10000;
+		private int _waitForBeginMessageTimeout = LoggingConstants.DefaultMaxWaitForLogMessageMilliseconds;
 		public int WaitForBeginMessageTimeout {
 			get { return this._waitForBeginMessageTimeout; }
 			set { this._waitForBeginMessageTimeout = value; }

@@ -16,7 +16,7 @@ namespace BrariVan.Utility.Common.Logging
         #region Fields
 
         RemoteConsumerChannelType _remotingChannelType = RemoteConsumerChannelType.IPC;
-        int                       _remotingPort        = 9011;
+        int                       _remotingPort        = LoggingConstants.DefaultLoggingRemotingPort;
         LoggingRemoteConsumer     _remoteLoggingConsumer;
         static int                _listeningCount;
 
@@ -68,23 +68,23 @@ namespace BrariVan.Utility.Common.Logging
 
         public static RemoteLoggingListener Create()
         {
-            return Create(null, 9011, RemoteConsumerChannelType.IPC, 10000);
+            return Create(null, LoggingConstants.DefaultLoggingRemotingPort, RemoteConsumerChannelType.IPC, LoggingConstants.DefaultMaxWaitForLogMessageMilliseconds);
         }
 
         public static RemoteLoggingListener Create(int maxWaitForLogMessageTimeout)
         {
-            return Create(null, 9011, RemoteConsumerChannelType.IPC, maxWaitForLogMessageTimeout);
+            return Create(null, LoggingConstants.DefaultLoggingRemotingPort, RemoteConsumerChannelType.IPC, maxWaitForLogMessageTimeout);
         }
 
         public static RemoteLoggingListener Create(StringList inclusionFilter)
         {
-            return Create(inclusionFilter, 9011, RemoteConsumerChannelType.IPC, 10000);
+            return Create(inclusionFilter, LoggingConstants.DefaultLoggingRemotingPort, RemoteConsumerChannelType.IPC, LoggingConstants.DefaultMaxWaitForLogMessageMilliseconds);
         }
 
         public static RemoteLoggingListener Create(StringList        inclusionFilter,
                                                    int               loggingRemotingPort)
         {
-            return Create(inclusionFilter, loggingRemotingPort, RemoteConsumerChannelType.IPC, 10000);
+            return Create(inclusionFilter, loggingRemotingPort, RemoteConsumerChannelType.IPC, LoggingConstants.DefaultMaxWaitForLogMessageMilliseconds);
         }
 
         public static RemoteLoggingListener Create(StringList               inclusionFilter,
