@@ -159,7 +159,7 @@ namespace BrariVan.Utility.Common
 
         public static long SpeedFromString(string speed)
         {
-            Int64 speedVal = (Int64)0L;
+            Int64 speedVal = 0;
             // The number may have decimals, as the matching WithUnits method writes it.
             Double speedDecimal;
 
@@ -180,12 +180,12 @@ namespace BrariVan.Utility.Common
                 Int64.TryParse(speed, out speedVal);
             }
 
-            return Convert.ToInt64(speedVal);
+            return speedVal;
         }
 
         public static long SizeFromString(string size)
         {
-            Int64 sizeVal = (Int64)0L;
+            Int64 sizeVal = 0;
             // The number may have decimals, as the matching WithUnits method writes it.
             Double sizeDecimal;
 
@@ -238,7 +238,7 @@ namespace BrariVan.Utility.Common
 
         public static long PrinterSpeedFromString(string speed)
         {
-            Int64 speedVal = (Int64)0L;
+            Int64 speedVal = 0;
 
             speed = speed.ToUpper();
 
@@ -254,7 +254,7 @@ namespace BrariVan.Utility.Common
 
         public static long PrinterResolutionFromString(string speed)
         {
-            Int64 speedVal = (Int64)0L;
+            Int64 speedVal = 0;
 
             speed = speed.ToUpper();
 
@@ -270,7 +270,7 @@ namespace BrariVan.Utility.Common
         
         public static long NetworkSpeedFromString(string speed)
         {
-            Int64 speedVal = (Int64)0L;
+            Int64 speedVal = 0;
             // The number may have decimals, as the matching WithUnits method writes it.
             Double speedDecimal;
 

@@ -288,22 +288,22 @@ namespace BrariVan.Utility.Common
 
             // pseudo handle of current process
             IntPtr currentProcess = GetCurrentProcess();
-            IntPtr hWndAccessToken = IntPtr.Zero;
+            IntPtr accessToken = IntPtr.Zero;
 
             // get process token
-            OpenProcessToken(currentProcess, TOKEN_QUERY, ref hWndAccessToken);
+            OpenProcessToken(currentProcess, TOKEN_QUERY, ref accessToken);
 
             // obtain length of buffer to be passed to GetTokenInformation
             int dwInfoBufferSize = 0;
             // Sizing call: with a null buffer and length 0, it writes the required byte count into
             // dwInfoBufferSize.
-            GetTokenInformation(hWndAccessToken, TOKEN_GROUPS, IntPtr.Zero, dwInfoBufferSize, ref dwInfoBufferSize);
+            GetTokenInformation(accessToken, TOKEN_GROUPS, IntPtr.Zero, dwInfoBufferSize, ref dwInfoBufferSize);
 
             // allocate memory for the buffer
             var mem = Marshal.AllocHGlobal(dwInfoBufferSize);
 
             // call the method again to GetTokenInformation
-            GetTokenInformation(hWndAccessToken, TOKEN_GROUPS, mem, dwInfoBufferSize, ref dwInfoBufferSize);
+            GetTokenInformation(accessToken, TOKEN_GROUPS, mem, dwInfoBufferSize, ref dwInfoBufferSize);
 
             // TOKEN_GROUPS starts with the group count, followed by the SID_AND_ATTRIBUTES array,
             // which is aligned to a pointer.
@@ -327,7 +327,7 @@ namespace BrariVan.Utility.Common
 
             // free up memory
             Marshal.FreeHGlobal(mem);
-            CloseHandle(hWndAccessToken);
+            CloseHandle(accessToken);
 
             return isAdmin;
         }

@@ -217,7 +217,7 @@ namespace BrariVan.Utility.Common.Logging
                 return;
             }
 
-            RolloverFilesNames = new string[(int)NumberOfRolloverFiles];
+            RolloverFilesNames = new string[NumberOfRolloverFiles];
             int number = NumberOfRolloverFiles;
             for (int i = 0; i < NumberOfRolloverFiles; i++)
             {

@@ -434,8 +434,7 @@ namespace BrariVan.Utility.Common.Logging
 
                 // The marker and category are passed as objects; LogMessage keeps only their
                 // names.
-                LogMessage message1 = new LogMessage(level, levelMarker, category, messageTemp.ToString(), originator, timing, exceptionMessage, exceptionDetails);
-                Log(message1);
+                Log(new LogMessage(level, levelMarker, category, messageTemp.ToString(), originator, timing, exceptionMessage, exceptionDetails));
             }
             catch (Exception ex)
             {

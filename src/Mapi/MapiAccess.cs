@@ -44,7 +44,7 @@ namespace BrariVan.Utility.Common.Mapi
         private const int WmAddMapiProfile = 0x7ED;
         private const int WmDeleteMapiProfile = 0x7EE;
         private const int WmSendTestEmail = 0x7EF;
-        private const int WmMapiMailCout = 0x7F0;
+        private const int WmMapiMailCount = 0x7F0;
         private const int WmGetProfileMailbox = 0x7F1;
         private const int WmStubAppFinished = 0x7F2;
         private const int WmGetProfileExchangeServer = 0x7F3;
@@ -332,7 +332,7 @@ namespace BrariVan.Utility.Common.Mapi
                             TestEmailResultCode = (int)cds.dwData;
                             TestEmailErrorMessage = buffer;
                             break;
-                        case WmMapiMailCout:
+                        case WmMapiMailCount:
                             EmailCount = (int)cds.dwData;
                             EmailCountErrorMessage = buffer;
                             break;
